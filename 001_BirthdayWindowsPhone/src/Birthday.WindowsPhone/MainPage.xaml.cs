@@ -29,6 +29,14 @@ namespace Birthday
         private bool click2;
         private bool click3;
 
+        public MainPage()
+        {
+            InitializeComponent();
+            constella = new Constellation();
+            allData = new List<Data>();
+            deletestring = new List<String>();
+            date = DateTime.Today;
+        }
 
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
         {
