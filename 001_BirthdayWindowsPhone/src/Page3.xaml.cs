@@ -111,7 +111,7 @@ namespace Birthday
             {
                 Content = App.name + " " + App.birthday.Substring(5) + " 生日";
             }
-            else
+            else if (App.people > 1)
             {
                 Content = App.birthday.Substring(5) + " 有" + App.people + "個人生日";
             }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using SkiaSharp;
 using WindowsPhone;
@@ -27,9 +26,18 @@ namespace Birthday.Tests
             return PhoneHost.Start(() => new App());
         }
 
+        // A new run of the phone on the same store.
+        internal static string Restart()
+        {
+            return PhoneHost.Start(() => new App());
+        }
+
         internal static string Run(params string[] commands)
         {
-            return commands.Select(PhoneHost.Execute).Last();
+            string screen = null;
+            foreach (string command in commands)
+                screen = PhoneHost.Execute(command);
+            return screen;
         }
 
         // A photo file of the given size, as the phone's photo chooser hands it on.
@@ -50,6 +58,18 @@ namespace Birthday.Tests
         {
             return Run("tap 新增", "tap image", "photo " + Photo(40, 30), "type name " + name,
                 "set birthday " + birthday.ToString("yyyy-MM-dd"), "tap 儲存", "back");
+        }
+
+        // A birthday k days from today, 28 years ago (a leap day stays one).
+        internal static DateTime Born(int k)
+        {
+            return DateTime.Today.AddDays(k).AddYears(-28);
+        }
+
+        internal static bool Exists(string file)
+        {
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                return store.FileExists(file);
         }
 
         internal static string Read(string file)

@@ -66,7 +66,7 @@ namespace Birthday
                         Day = "後天";
                     else
                         Day = day + "天";
-                    newAllData.Add(new Data { name = item.name, birthday = item.birthday, image = item.image, day = Day, month = temp.Year + "/" + temp.Month + "/" + temp.Day });
+                    newAllData.Add(new Data { name = item.name, birthday = item.birthday, image = item.image, day = Day, month = temp.Year + "/" + temp.Month.ToString("00") + "/" + temp.Day.ToString("00") });
                 }
             }
             if (newAllData.Count != 0)
@@ -385,7 +385,7 @@ namespace Birthday
                             {
                                 if (item.Element("image").Value.Contains(deletestring[i]))
                                 {
-                                    store.DeleteFile(item.Element("image").Value);
+                                    store.DeleteFile("Shared/ShellContent/" + item.Element("image").Value);
                                     bTemp = true;
                                     break;
                                 }
@@ -399,6 +399,13 @@ namespace Birthday
                 }
             }
             return newAllData;
+        }
+        private void deleteicon_Click(object sender, EventArgs e)
+        {
+            delete();
+            deletestring.Clear();
+            getAll();
+            month();
         }
         private void ApplicationBarIconButton_Click_1(object sender, EventArgs e)
         {
