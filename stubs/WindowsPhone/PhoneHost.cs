@@ -285,7 +285,7 @@ namespace WindowsPhone
         private static void Settle()
         {
             var end = DateTime.Now.AddSeconds(10);
-            for (int quiet = 0; quiet < 2 && DateTime.Now < end;)
+            for (int quiet = 0; quiet < 3 && DateTime.Now < end;)
             {
                 Action action = null;
                 lock (queue)
@@ -306,7 +306,7 @@ namespace WindowsPhone
                 }
                 else
                 {
-                    Thread.Sleep(20);
+                    Thread.Sleep(25);
                     quiet++;
                 }
             }

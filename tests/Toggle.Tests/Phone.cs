@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using WindowsPhone;
 using Xunit;
@@ -26,9 +25,29 @@ namespace Toggle.Tests
             return PhoneHost.Start(() => new App(), uri);
         }
 
+        // A new run of the phone on the same store.
+        internal static string Restart()
+        {
+            return PhoneHost.Start(() => new App());
+        }
+
+        // The title of the tile at uri, from the host's tiles list.
+        internal static string TileTitle(string uri)
+        {
+            foreach (string line in Run("tiles").Split('\n'))
+            {
+                if (line.StartsWith("> tile " + uri + " "))
+                    return line.Substring(line.LastIndexOf(" Title=") + 7);
+            }
+            return null;
+        }
+
         internal static string Run(params string[] commands)
         {
-            return commands.Select(PhoneHost.Execute).Last();
+            string screen = null;
+            foreach (string command in commands)
+                screen = PhoneHost.Execute(command);
+            return screen;
         }
     }
 }

@@ -702,7 +702,7 @@ namespace Toggle
 
         private void Button_Click_4(object sender, RoutedEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/Reminders.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/AddNotification.xaml", UriKind.Relative));
         }
 
         private void Button_Click_5(object sender, RoutedEventArgs e)
