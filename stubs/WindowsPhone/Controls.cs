@@ -252,7 +252,7 @@ namespace Microsoft.Phone.Controls
             if (xaml == null)
             {
                 var ex = new InvalidOperationException("No XAML was found at the location '" + parts[0] + "'.");
-                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(ex));
+                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
                 throw ex;
             }
             string cls = (string)XDocument.Load(xaml).Root.Attribute(Xaml.X + "Class");
@@ -266,7 +266,7 @@ namespace Microsoft.Phone.Controls
             page.NavigationService = service;
             page.NavigationContext = new NavigationContext(query);
             pages.Add(page);
-            var e = new NavigationEventArgs(source, NavigationMode.New);
+            var e = new NavigationEventArgs(NavigationMode.New);
             Navigated?.Invoke(this, e);
             page.NavigatedTo(e);
             page.RaiseLoaded();
@@ -283,7 +283,7 @@ namespace Microsoft.Phone.Controls
         internal void Return(bool loaded)
         {
             var page = pages[pages.Count - 1];
-            page.NavigatedTo(new NavigationEventArgs(null, NavigationMode.Back));
+            page.NavigatedTo(new NavigationEventArgs(NavigationMode.Back));
             if (loaded)
                 page.RaiseLoaded();
         }

@@ -8,7 +8,7 @@ using WindowsPhone;
 
 namespace Microsoft.Phone.Tasks
 {
-    public enum TaskResult { None, OK, Cancel }
+    public enum TaskResult { OK, Cancel }
 
     public class TaskEventArgs : EventArgs
     {
@@ -18,7 +18,6 @@ namespace Microsoft.Phone.Tasks
     public class PhotoResult : TaskEventArgs
     {
         public Stream ChosenPhoto { get; internal set; }
-        public string OriginalFileName { get; internal set; }
     }
 
     public class PhotoChooserTask
@@ -54,7 +53,7 @@ namespace Microsoft.Phone.Tasks
         public void Show() { PhoneHost.Launch(this); }
     }
 
-    public enum MarketplaceContentType { Applications, Music }
+    public enum MarketplaceContentType { Applications }
 
     public class MarketplaceDetailTask
     {
@@ -80,7 +79,7 @@ namespace Microsoft.Phone.Tasks
 
 namespace Microsoft.Phone.Net.NetworkInformation
 {
-    public enum NetworkInterfaceType { None, Ethernet, Wireless80211, MobileBroadbandGsm, MobileBroadbandCdma }
+    public enum NetworkInterfaceType { None, Ethernet, Wireless80211, MobileBroadbandGsm }
 
     public static class NetworkInterface
     {

@@ -125,7 +125,7 @@ namespace WindowsPhone
                         string file = string.Join(" ", w.Skip(1));
                         if (task != null)
                             task.Complete(w[0] == "back" || file == "cancel" ? new PhotoResult { TaskResult = TaskResult.Cancel }
-                                : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)), OriginalFileName = file });
+                                : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)) });
                     }
                     else if (w[0] == "photo")
                         Log("no photo chooser is open");

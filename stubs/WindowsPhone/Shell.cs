@@ -122,7 +122,7 @@ namespace Microsoft.Phone.Shell
 
 namespace Microsoft.Phone.Scheduler
 {
-    public enum RecurrenceInterval { None, Daily, Weekly, Monthly, EndOfMonth, Yearly }
+    public enum RecurrenceInterval { None, Daily, Weekly }
 
     public abstract class ScheduledAction
     {

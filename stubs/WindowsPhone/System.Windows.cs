@@ -57,8 +57,6 @@ namespace System.Windows
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex) { ExceptionObject = ex; }
-        public Exception ExceptionObject { get; private set; }
         public bool Handled { get; set; }
     }
 
@@ -80,7 +78,7 @@ namespace System.Windows
 
         internal bool Handle(Exception ex)
         {
-            var e = new ApplicationUnhandledExceptionEventArgs(ex);
+            var e = new ApplicationUnhandledExceptionEventArgs();
             UnhandledException?.Invoke(this, e);
             return e.Handled;
         }
@@ -149,20 +147,15 @@ namespace System.Windows.Input
 
 namespace System.Windows.Navigation
 {
-    public enum NavigationMode { New, Back, Forward, Refresh, Reset }
+    public enum NavigationMode { New, Back }
 
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
-        public Uri Uri { get; private set; }
+        public NavigationEventArgs(NavigationMode mode) { NavigationMode = mode; }
         public NavigationMode NavigationMode { get; private set; }
     }
 
-    public class NavigationFailedEventArgs : EventArgs
-    {
-        public NavigationFailedEventArgs(Exception ex) { Exception = ex; }
-        public Exception Exception { get; private set; }
-    }
+    public class NavigationFailedEventArgs : EventArgs { }
 
     public sealed class NavigationContext
     {
