@@ -35,7 +35,7 @@ namespace WindowsPhone
         private static Thread ui;
         private static readonly AsyncLocal<object> work = new AsyncLocal<object>(Track);
 
-        public static bool Closed { get; private set; }
+        private static bool closed;
 
         public static void Main(Func<Application> app, string[] args)
         {
@@ -81,7 +81,7 @@ namespace WindowsPhone
                     foreach (var action in ScheduledActionService.actions)
                         Log(action.GetType().Name + Fields(action));
                 }
-                else if (Closed)
+                else if (closed)
                     Log("the app is closed");
                 else if (background && w[0] != "back" && w[0] != "photo")
                     Log("the app is in the background: back returns to it");
@@ -172,7 +172,7 @@ namespace WindowsPhone
                     cellular = w[i + 1] == "on";
             }
             DeviceNetworkInformation.Set(w[1], wifi, cellular);
-            if (!Closed)
+            if (!closed)
                 Run(DeviceNetworkInformation.Changed);
         }
 
@@ -181,7 +181,7 @@ namespace WindowsPhone
         {
             ui = Thread.CurrentThread;
             work.Value = new object();
-            Closed = background = false;
+            closed = background = false;
             chooser = null;
             lock (queue)
                 queue.Clear();
@@ -232,9 +232,9 @@ namespace WindowsPhone
 
         internal static void Close()
         {
-            if (Closed)
+            if (closed)
                 return;
-            Closed = true;
+            closed = true;
             PhoneApplicationService.Current?.OnClosing();
             Log("app closed");
         }
@@ -295,7 +295,7 @@ namespace WindowsPhone
                 }
                 if (action != null)
                 {
-                    if (!Closed)
+                    if (!closed)
                         Run(action);
                     quiet = 0;
                 }
@@ -315,7 +315,7 @@ namespace WindowsPhone
         private static string Screen()
         {
             var s = new StringBuilder();
-            if (Closed || frame == null)
+            if (closed || frame == null)
                 s.AppendLine("(the app is closed)");
             else if (background)
                 s.AppendLine("(the app is in the background: back returns to it)");
