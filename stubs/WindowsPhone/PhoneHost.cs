@@ -1,6 +1,7 @@
 // Stands in for the Windows Phone 8 phone itself: the text host that starts an app, runs the user's commands
 // (tap, select, type, set, photo, back, open, agent, network, tiles) and shows the screen after each.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -100,7 +101,8 @@ namespace WindowsPhone
                     if (w.Length > 2)
                         Tap(Item((ItemsControl)page.FindName(w[1]), w[2]).OfType<ButtonBase>().First(), w[1]);
                     else
-                        Tap(page.FindName(w[1]) ?? page.ApplicationBar?.Buttons.OfType<ApplicationBarIconButton>().FirstOrDefault(b => b.Text == w[1]), w[1]);
+                        Tap(page.FindName(w[1]) ?? page.ApplicationBar?.Buttons.Cast<ApplicationBarMenuItem>().Concat(page.ApplicationBar.MenuItems.Cast<ApplicationBarMenuItem>())
+                            .FirstOrDefault(b => b.Text == w[1]), w[1]);
                     break;
                 case "select":
                     var list = (Selector)page.FindName(w[1]);
@@ -150,7 +152,7 @@ namespace WindowsPhone
 
         private static void Tap(object target, string name)
         {
-            var button = target as ApplicationBarIconButton;
+            var button = target as ApplicationBarMenuItem;
             if (target is ButtonBase)
                 ((ButtonBase)target).OnClick();
             else if (target is Image)
@@ -338,7 +340,11 @@ namespace WindowsPhone
                 }
                 var bar = page.ApplicationBar;
                 if (bar != null && bar.IsVisible)
-                    s.AppendLine("app bar: " + string.Join(", ", bar.Buttons.OfType<ApplicationBarIconButton>().Select(b => b.Text + (b.IsEnabled ? "" : " (disabled)"))));
+                {
+                    s.AppendLine("app bar: " + Items(bar.Buttons));
+                    if (bar.MenuItems.Count > 0)
+                        s.AppendLine("menu: " + Items(bar.MenuItems));
+                }
             }
             lock (log)
             {
@@ -347,6 +353,11 @@ namespace WindowsPhone
                 log.Clear();
             }
             return s.ToString();
+        }
+
+        private static string Items(IList items)
+        {
+            return string.Join(", ", items.Cast<ApplicationBarMenuItem>().Select(b => b.Text + (b.IsEnabled ? "" : " (disabled)")));
         }
 
         private static IEnumerable<UIElement> Tree(object o, bool visibleOnly)

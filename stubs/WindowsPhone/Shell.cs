@@ -39,16 +39,21 @@ namespace Microsoft.Phone.Shell
     {
         public bool IsVisible { get; set; } = true;
         public IList Buttons { get; } = new List<object>();
+        public IList MenuItems { get; } = new List<object>();
     }
 
-    public class ApplicationBarIconButton
+    public class ApplicationBarMenuItem
     {
-        public Uri IconUri { get; set; }
         public string Text { get; set; }
         public bool IsEnabled { get; set; } = true;
         public event EventHandler Click;
 
         internal void OnClick() { Click?.Invoke(this, EventArgs.Empty); }
+    }
+
+    public class ApplicationBarIconButton : ApplicationBarMenuItem
+    {
+        public Uri IconUri { get; set; }
     }
 
     public abstract class ShellTileData
