@@ -78,6 +78,7 @@ namespace Birthday.Tests
             Phone.Start();
             Phone.Add("阿華", new DateTime(1990, 1, 25));
             Phone.Add("阿明", new DateTime(2000, 7, 10));
+            Phone.Add("阿九", new DateTime(DateTime.Today.Year - 9, 1, 1));
 
             string months = Phone.Run("tap 月份");
             string signs = Phone.Run("tap 星座");
@@ -88,8 +89,8 @@ namespace Birthday.Tests
             Assert.True(months.IndexOf("# \"07\"") < months.IndexOf("# \"01\""), months);
             Assert.True(signs.IndexOf("# [Images/Aquarius.png] | \"水瓶座\"") < signs.IndexOf("# [Images/Cancer.png] | \"巨蟹座\""), signs);
             Assert.True(reversedSigns.IndexOf("巨蟹座\"") < reversedSigns.IndexOf("水瓶座\""), reversedSigns);
-            Assert.True(ages.IndexOf("\"阿明\"") < ages.IndexOf("\"阿華\""), ages);
-            Assert.True(reversedAges.IndexOf("\"阿華\"") < reversedAges.IndexOf("\"阿明\""), reversedAges);
+            Assert.True(ages.IndexOf("[ ] | \"阿九\"") < ages.IndexOf("[ ] | \"阿明\"") && ages.IndexOf("[ ] | \"阿明\"") < ages.IndexOf("[ ] | \"阿華\""), ages);
+            Assert.True(reversedAges.IndexOf("[ ] | \"阿華\"") < reversedAges.IndexOf("[ ] | \"阿明\"") && reversedAges.IndexOf("[ ] | \"阿明\"") < reversedAges.IndexOf("[ ] | \"阿九\""), reversedAges);
         }
 
         [Fact]
@@ -103,6 +104,18 @@ namespace Birthday.Tests
 
             Assert.Contains("  # \"27\"\n  1. [ ] | \"阿明\" | \"27\"", screen);
             Assert.Contains("  # \"28\"\n  2. [ ] | \"阿華\" | \"28\"", screen);
+        }
+
+        [Fact]
+        public void LeapDayFriendIsListedAndAgesOnFebruarysLastDay()
+        {
+            Phone.Start();
+            Phone.Add("阿閏", new DateTime(2000, 2, 29));
+
+            string screen = Phone.Run("tap 年齡");
+
+            int age = DateTime.Today.Year - 2000 - (DateTime.Today < new DateTime(DateTime.Today.Year, 3, 1).AddDays(-1) ? 1 : 0);
+            Assert.Contains("  1. [ ] | \"阿閏\" | \"" + age + "\"", screen);
         }
 
         [Fact]

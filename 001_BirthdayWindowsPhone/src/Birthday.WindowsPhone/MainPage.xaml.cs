@@ -49,10 +49,10 @@ namespace Birthday
             DateTime temp;
             foreach (Data item in allData)
             {
-                temp = DateTime.Parse(System.DateTime.Now.Year + "/" + item.birthday.Substring(5));
+                temp = DateTime.Parse(item.birthday).AddYears(System.DateTime.Now.Year - int.Parse(item.birthday.Substring(0, 4)));
                 if (temp.CompareTo(date) == -1)
                 {
-                    temp = DateTime.Parse(System.DateTime.Now.AddYears(1).Year + "/" + item.birthday.Substring(5));
+                    temp = DateTime.Parse(item.birthday).AddYears(System.DateTime.Now.AddYears(1).Year - int.Parse(item.birthday.Substring(0, 4)));
                 }
                 if (temp.CompareTo(date) != -1 && temp.CompareTo(date.AddMonths(1)) != 1)
                 {
@@ -129,7 +129,7 @@ namespace Birthday
                 foreach (var item in elements)
                 {
                     String birthday = item.Element("birthday").Value.Substring(0, 4) + "/" + item.Element("birthday").Value.Substring(4, 2) + "/" + item.Element("birthday").Value.Substring(6, 2);
-                    DateTime star = DateTime.Parse(DateTime.Now.Year + "/" + item.Element("birthday").Value.Substring(4, 2) + "/" + item.Element("birthday").Value.Substring(6, 2));
+                    DateTime star = DateTime.Parse(birthday).AddYears(DateTime.Now.Year - int.Parse(birthday.Substring(0, 4)));
                     int _age = 0;
                     if (star.CompareTo(date) == -1 || star.CompareTo(date) == 0)
                         _age = int.Parse(DateTime.Now.Year.ToString()) - int.Parse(item.Element("birthday").Value.Substring(0, 4));
@@ -264,7 +264,7 @@ namespace Birthday
                 if (click3 == false)
                 {
                     var q = from S in allData
-                            orderby S.age
+                            orderby int.Parse(S.age)
                             group S by S.age into data
                             select new GroupingLayer<string, Data>(data);
                     longListSelector.ItemTemplate = (DataTemplate)Resources["ItemTemplate3"];
@@ -275,7 +275,7 @@ namespace Birthday
                 else
                 {
                     var q = from S in allData
-                            orderby S.age descending
+                            orderby int.Parse(S.age) descending
                             group S by S.age into data
                             select new GroupingLayer<string, Data>(data);
                     longListSelector.ItemTemplate = (DataTemplate)Resources["ItemTemplate3"];
