@@ -36,6 +36,7 @@ namespace Birthday
             else if (a == "true")
             {
                 toggleSwitch1.Content = "開";
+                reader.Close();
                 toggleSwitch1.IsChecked = true;
             }
             else
