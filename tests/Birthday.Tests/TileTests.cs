@@ -58,5 +58,18 @@ namespace Birthday.Tests
             Assert.Contains("BackTitle=今天 BackContent=阿華 " + Tile(0) + " 生日", screen);
             Assert.Contains("Title=今天\n> agent completed", screen);
         }
+
+        [Fact]
+        public void AgentCompletesWithALeapDayFriend()
+        {
+            Phone.Start();
+            Phone.Add("阿閏", new DateTime(2000, 2, 29));
+            Phone.Run("tap 設定", "tap toggleSwitch1");
+
+            string screen = Phone.Run("agent");
+
+            Assert.Contains("> tile updated /MainPage.xaml?tileId=birthday", screen);
+            Assert.Contains("> agent completed", screen);
+        }
     }
 }

@@ -90,7 +90,7 @@ namespace ScheduledTaskAgent1
                     foreach (XElement item in XElement.Load(stream).Elements("Item"))
                     {
                         string birthday = item.Element("birthday").Value;
-                        DateTime temp = new DateTime(date.Year, int.Parse(birthday.Substring(4, 2)), int.Parse(birthday.Substring(6, 2)));
+                        DateTime temp = new DateTime(int.Parse(birthday.Substring(0, 4)), int.Parse(birthday.Substring(4, 2)), int.Parse(birthday.Substring(6, 2))).AddYears(date.Year - int.Parse(birthday.Substring(0, 4)));
                         if (temp < date)
                             temp = temp.AddYears(1);
                         if (temp <= date.AddMonths(1))
