@@ -71,6 +71,7 @@ namespace Toggle.Tests
             string tiles = Phone.Run("tiles");
             string reopened = Phone.Run("open /MainPage.xaml?DefaultTitle=Bi-Week");
             string off = Phone.Run("tap PeriodicCheckBox");
+            string remindedOff = Phone.Run("open /MainPage.xaml?DefaultTitle=Bi-Week");
 
             Assert.Contains("> scheduled PeriodicTask 3GOverWiFiTest", on);
             Assert.Contains("> message [Background agent] " + AppResources.BTWARNING, on);
@@ -82,6 +83,8 @@ namespace Toggle.Tests
             Assert.Contains("> removed Run Toggle\n> scheduled Reminder Run Toggle", reopened);
             Assert.Contains("> removed 3GOverWiFiTest", off);
             Assert.Contains("Title=Data (Off)", off);
+            Assert.Contains("> removed Run Toggle\n", remindedOff);
+            Assert.Contains("PeriodicCheckBox CheckBox: [ ]", remindedOff);
         }
 
         [Fact]

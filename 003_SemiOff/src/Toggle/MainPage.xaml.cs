@@ -563,6 +563,8 @@ namespace Toggle
         private void addRunToggle()
         { 
             periodicTask = ScheduledActionService.Find(periodicTaskName) as PeriodicTask;
+            if (periodicTask == null)
+                return;
             Uri notificationUri = new Uri("/MainPage.xaml?DefaultTitle=Bi-Week", UriKind.Relative);
 
             Reminder reminder = new Reminder("Run Toggle");
