@@ -187,7 +187,6 @@ namespace ScheduledTaskAgent1
                     //update secondary tile
                     if (DeviceNetworkInformation.IsCellularDataEnabled == false)
                     {
-                        isNetworkOffline = true;
                         updateSecTiles("Data", "(Off)", "Data", "/Images/BBlank.png", "Toggle");
                     }
                     else
@@ -198,7 +197,6 @@ namespace ScheduledTaskAgent1
 
                     if (DeviceNetworkInformation.IsWiFiEnabled == false)
                     {
-                        isNetworkOffline = true;
                         updateSecTiles("Wi-Fi", "(Off)", "Wi-Fi", "/Images/BBlank.png", "Toggle");
                     }
                     else
@@ -209,7 +207,7 @@ namespace ScheduledTaskAgent1
                     //check for Airplane mode
                     if (DeviceNetworkInformation.CellularMobileOperator == null)
                     {
-                        isNetworkOffline = true;
+                        // no operator: airplane mode unless data or Wi-Fi is on
                     }
                     else
                     {

@@ -300,7 +300,6 @@ namespace Toggle
 
                 if (DeviceNetworkInformation.IsCellularDataEnabled == false)
                 {
-                    airplaneMode = true;
                     updateSecTiles("Data", "(Off)", "Data", "/Images/BBlank.png", "Toggle");
                 }
                 else
@@ -311,7 +310,6 @@ namespace Toggle
 
                 if (DeviceNetworkInformation.IsWiFiEnabled == false)
                 {
-                    airplaneMode = true;
                     updateSecTiles("Wi-Fi", "(Off)", "Wi-Fi", "/Images/BBlank.png", "Toggle");
                 }
                 else
@@ -325,7 +323,7 @@ namespace Toggle
                 FMRadio radio = FMRadio.Instance;
                 if ((radio.PowerMode).ToString() == "Off")
                 {
-                    airplaneMode = true;
+                    // off: airplaneMode stays on unless another radio is on
                 }
                 else
                 {
@@ -336,7 +334,7 @@ namespace Toggle
 
                 if (DeviceNetworkInformation.CellularMobileOperator == null)
                 {
-                    airplaneMode = true;
+                    // no operator: airplaneMode stays on unless a radio is on
                 }
                 else
                 {
@@ -442,9 +440,9 @@ namespace Toggle
                 if (exception.Message.Contains("BNS Error: The action is disabled"))
                 {
                     MessageBox.Show(AppResources.BTDISABLE);
-                    agentEnabled = false;
-                    PeriodicCheckBox.IsChecked = false;
                 }
+                agentEnabled = false;
+                PeriodicCheckBox.IsChecked = false;
             }
         }
 
