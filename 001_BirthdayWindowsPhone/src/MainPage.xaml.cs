@@ -119,8 +119,8 @@ namespace Birthday
             App.name = "";
             App.people = 0;
             allData.Clear();
-            var file_stream = iso.OpenFile("MyFriend.xml", System.IO.FileMode.OpenOrCreate);
-            System.IO.StreamReader xmlReader = new StreamReader(file_stream);
+            using var file_stream = iso.OpenFile("MyFriend.xml", System.IO.FileMode.OpenOrCreate);
+            using System.IO.StreamReader xmlReader = new StreamReader(file_stream);
             String content = xmlReader.ReadToEnd();
             if (content != "")
             {
@@ -301,7 +301,7 @@ namespace Birthday
                 String birthday = ((Data)item.SelectedValue).birthday;
                 String name = ((Data)item.SelectedValue).name;
                 String image = ((Data)item.SelectedValue).image;
-                NavigationService.Navigate(new Uri("/Page2.xaml?" + "name=" + name + "&birthday=" + birthday + "&image=" + image, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/Page2.xaml?" + "name=" + Uri.EscapeDataString(name) + "&birthday=" + birthday + "&image=" + image, UriKind.Relative));
             }
         }
 
@@ -313,7 +313,7 @@ namespace Birthday
                 String birthday = ((Data)item.SelectedItem).birthday;
                 String name = ((Data)item.SelectedItem).name;
                 String image = ((Data)item.SelectedItem).image;
-                NavigationService.Navigate(new Uri("/Page2.xaml?" + "name=" + name + "&birthday=" + birthday + "&image=" + image, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/Page2.xaml?" + "name=" + Uri.EscapeDataString(name) + "&birthday=" + birthday + "&image=" + image, UriKind.Relative));
             }
 
         }
@@ -333,7 +333,7 @@ namespace Birthday
         {
             using (IsolatedStorageFile isostore = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                IsolatedStorageFileStream isostream = isostore.OpenFile("MyFriend.xml", System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Read);
+                using IsolatedStorageFileStream isostream = isostore.OpenFile("MyFriend.xml", System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Read);
                 StreamReader xmlWriter = new StreamReader(isostream);
 
                 if (isostore.FileExists("MyFriend.xml"))

@@ -122,14 +122,14 @@ namespace Birthday.Tests
         public void DetailsShowTheFriendKeepANewPhotoAndSendAnSms()
         {
             Phone.Start();
-            Phone.Add("小明", Phone.Born(3));
+            Phone.Add("小明&小華", Phone.Born(3));
 
             string details = Phone.Run("select ListBox 1");
             string sms = Phone.Run("tap image", "photo " + Phone.Photo(60, 50), "tap 簡訊");
             Phone.Run("back", "back");
 
             Assert.Contains("== Birthday.Page2 朋友 ==", details);
-            Assert.Contains("name TextBox: \"小明\"", details);
+            Assert.Contains("name TextBox: \"小明&小華\"", details);
             Assert.Contains("birthday DatePicker: " + Phone.Born(3).ToString("yyyy-MM-dd"), details);
             Assert.Contains("image Image: [photo 40x30]", details);
             Assert.Contains("> launched SmsComposeTask Body=生日快樂", sms);
@@ -140,6 +140,7 @@ namespace Birthday.Tests
         public void DeleteRemovesTheCheckedFriendsAndTheirPhotos()
         {
             Phone.Start();
+            Assert.Contains("text1 TextBlock: \"尚未將好友資料加入\"", Phone.Run("tap 刪除"));
             Phone.Add("阿華", new DateTime(1990, 3, 5));
             Phone.Add("阿明", new DateTime(1990, 8, 15));
 
