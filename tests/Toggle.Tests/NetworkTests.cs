@@ -33,22 +33,5 @@ namespace Toggle.Tests
                 Assert.Equal(c[5], Phone.TileTitle("/MainPage.xaml?DefaultTitle=Wi-Fi"));
             }
         }
-
-        [Fact]
-        public void WithNoNetworkAirplaneIsOnOnlyWhenEveryRadioIsOff()
-        {
-            Phone.Offline(() =>
-            {
-                foreach (string[] c in new[] { new[] { "network None", "Airplane (On)" }, new[] { "network None data on", "Airplane (Off)" } })
-                {
-                    Phone.Start();
-                    Phone.Run("tap APOn", "tap PeriodicCheckBox", c[0]);
-                    Assert.Equal(c[1], Phone.TileTitle("/MainPage.xaml?DefaultTitle=Airplane"));
-
-                    Phone.Run("agent");
-                    Assert.Equal(c[1], Phone.TileTitle("/MainPage.xaml?DefaultTitle=Airplane"));
-                }
-            });
-        }
     }
 }

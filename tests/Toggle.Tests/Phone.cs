@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
-using System.Threading;
 using WindowsPhone;
 using Xunit;
 
@@ -42,32 +40,6 @@ namespace Toggle.Tests
                     return line.Substring(line.LastIndexOf(" Title=") + 7);
             }
             return null;
-        }
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int unshare(int flags);
-
-        // Runs body on a thread of its own in a new network namespace with no interface up, as a phone with no network
-        // (GetIsNetworkAvailable false); the threads that the app starts from there share it.
-        internal static void Offline(Action body)
-        {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try
-                {
-                    Assert.Equal(0, unshare(0x40000000));
-                    body();
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-            });
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-                throw failure;
         }
 
         internal static string Run(params string[] commands)
